@@ -63,14 +63,6 @@ public class GameScene : Scene {
 	
 	/* ----- */
 	
-	public void OnSceneShowed() {
-		OnShowed();
-	}
-	
-	public void OnSceneHided() {
-		OnHided();
-	}
-
 	public void Restart() {
 		Touchable = false;
 		gui.gameGuiPanel.keyboard.HideForced();

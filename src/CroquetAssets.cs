@@ -1,0 +1,2 @@
+// The namespace that ten scripts import; nothing of the game is declared in it.
+namespace CroquetAssets { }

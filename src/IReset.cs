@@ -1,0 +1,4 @@
+public interface IReset
+{
+    void Reset();
+}
