@@ -28,6 +28,7 @@ static class Program {
                 Console.WriteLine("? " + e.Message + " (" + Help + ")");
             }
         }
+        PlayerPrefs.Save(); // as the engine does when the application ends
         return 0;
     }
 

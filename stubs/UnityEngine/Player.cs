@@ -364,8 +364,9 @@ public static class Application {
         Player.Output.WriteLine("[OpenURL] " + url);
     }
 
-    /// <summary>Recorded and printed; never ends the process.</summary>
+    /// <summary>Recorded and printed, with PlayerPrefs saved as at the end of the application; never ends the process.</summary>
     public static void Quit() {
+        PlayerPrefs.Save();
         Player.QuitRequested = true;
         Player.Output.WriteLine("[Quit]");
     }
