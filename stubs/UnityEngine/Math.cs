@@ -153,6 +153,7 @@ public struct Keyframe {
 [Serializable]
 public class AnimationCurve {
     public Keyframe[] keys;
+    public AnimationCurve() : this(new Keyframe[0]) { }
     public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
     public float Evaluate(float t) {
         if (keys == null || keys.Length == 0) return 0;

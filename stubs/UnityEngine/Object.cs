@@ -63,12 +63,29 @@ public class Object {
     /// <summary>Copies what the engine serialises: public fields and [SerializeField] ones, by value for
     /// [Serializable] classes, lists and arrays, with references into the copied hierarchy redirected.</summary>
     internal static void CopyFields(object from, object to, Dictionary<Object, Object> map) {
-        for (var t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                bool serialized = f.IsPublic ? !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly : f.IsDefined(typeof(SerializeField), true);
-                if (!serialized) continue;
-                if (CloneValue(f.GetValue(from), map, out var value)) f.SetValue(to, value);
-            }
+        foreach (var f in SerializedFields(from.GetType()))
+            if (CloneValue(f.GetValue(from), map, out var value)) f.SetValue(to, value);
+    }
+
+    /// <summary>As the engine's serializer leaves a new component: no null strings, lists, arrays or [Serializable] classes.</summary>
+    internal static void InitSerialized(object target, int depth = 0) {
+        foreach (var f in SerializedFields(target.GetType())) {
+            if (f.GetValue(target) != null) continue;
+            var t = f.FieldType;
+            object value = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0)
+                : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(t)
+                : depth < 5 && !typeof(Object).IsAssignableFrom(t) && t.IsClass && t.IsDefined(typeof(SerializableAttribute), true) ? Activator.CreateInstance(t, true) : null;
+            if (value == null) continue;
+            if (!(value is string) && !(value is IList)) InitSerialized(value, depth + 1);
+            f.SetValue(target, value);
+        }
+    }
+
+    static IEnumerable<FieldInfo> SerializedFields(Type type) {
+        for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (f.IsPublic ? !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly : f.IsDefined(typeof(SerializeField), true))
+                    yield return f;
     }
 
     static bool CloneValue(object v, Dictionary<Object, Object> map, out object result) {
@@ -143,6 +160,7 @@ public sealed class GameObject : Object {
             if (type == typeof(RectTransform)) return transform;
         }
         var c = Attach((Component)Activator.CreateInstance(type, true));
+        InitSerialized(c);
         if (c is MonoBehaviour mb) Player.Awaken(mb);
         return c;
     }

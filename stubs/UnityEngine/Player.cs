@@ -105,6 +105,11 @@ public static partial class Player {
         Input.EndFrame();
     }
 
+    /// <summary>Sends OnApplicationPause to the active behaviours, as the engine does when the app goes to the background.</summary>
+    public static void ApplicationPause(bool paused) {
+        foreach (var mb in Behaviours()) if (mb.isActiveAndEnabled) Send(mb, "OnApplicationPause", paused);
+    }
+
     /// <summary>Runs frames for the given time.</summary>
     public static void Run(float seconds, float deltaTime = 0.02f) {
         for (float t = 0; t < seconds - 1e-4f; t += deltaTime) Frame(deltaTime);
