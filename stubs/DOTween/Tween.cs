@@ -416,7 +416,11 @@ namespace DG.Tweening.Core {
         static void Update() {
             float dt = Time.deltaTime;
             foreach (Tween t in tweens.ToArray())
-                if (t.active && t.parent == null) t.Tick(dt);
+                if (t.active && t.parent == null) {
+                    // Safe mode, as DOTween's default: an error inside a tween or its callbacks is logged, the rest go on.
+                    try { t.Tick(dt); }
+                    catch (System.Exception e) { Debug.LogWarning("An error inside a tween callback was taken care of > " + e.Message); }
+                }
         }
 
         static void Clear() {

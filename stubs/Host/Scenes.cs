@@ -283,6 +283,7 @@ public static class Scenes {
         stage.door2 = Node("Door2", root.transform, 75, 0, 150, 300);
         stage.exitTrigger = Button("ExitTrigger", root.transform, 0, 0, stage, "OnClickExitTrigger", null, 300, 300);
         var key = stage.exitTrigger.AddComponent<DeprecEntityListener>();
+        key.removeFromInventory = true;
         key.onAction.AddPersistentCall(stage, "OnClickExitTrigger");
         key.enabled = false;
         return root;
