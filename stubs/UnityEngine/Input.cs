@@ -137,11 +137,7 @@ public static partial class Player {
         hovered = hit;
     }
 
-    static List<GameObject> Chain(GameObject go) {
-        var list = new List<GameObject>();
-        for (var t = go ? go.transform : null; t != null; t = t.parent) list.Add(t.gameObject);
-        return list;
-    }
+    static List<GameObject> Chain(GameObject go) => go ? go.Chain().ToList() : new List<GameObject>();
 
     static IEnumerable<T> Handlers<T>(GameObject go) where T : IEventSystemHandler =>
         go.components.OfType<T>().Where(h => !(h is Behaviour b && !b.isActiveAndEnabled) && !(h is EventTrigger e && !e.Handles(TypeOf<T>())));

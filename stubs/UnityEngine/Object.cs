@@ -180,14 +180,10 @@ public sealed class GameObject : Object {
         return list.ToArray();
     }
     public T[] GetComponentsInParent<T>() => Chain().SelectMany(g => g.components.OfType<T>()).ToArray();
-    IEnumerable<GameObject> Chain() { for (var t = transform; t != null; t = t.parent) yield return t.gameObject; }
-    public T GetComponentInParent<T>() {
-        for (var t = transform; t != null; t = t.parent) {
-            var c = t.gameObject.GetComponent<T>();
-            if (c != null) return c;
-        }
-        return default;
-    }
+    public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
+
+    /// <summary>This object and its parents, nearest first.</summary>
+    internal IEnumerable<GameObject> Chain() { for (var t = transform; t != null; t = t.parent) yield return t.gameObject; }
 
     /// <summary>Sends the message to every MonoBehaviour of this object, enabled or not.</summary>
     public void SendMessage(string methodName, object value = null) {
