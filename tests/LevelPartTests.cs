@@ -337,9 +337,12 @@ public class LevelPartTests : GameTest {
         Player.PointerUp(new Vector2(100, 400));
         Assert.Equal((1, 1), (Said("begin"), Said("end")));
         Assert.True(piece.touchable);
+        drag.useDragThreshold = false;
+        Player.Tap(piece.gameObject);
+        Assert.Equal((1, 1), (Said("begin"), Said("end")));
 
         Player.PointerDown(new Vector2(240, 200));
-        Player.PointerMove(new Vector2(240, 200));
+        Player.PointerMove(new Vector2(241, 200));
         Player.PointerMove(new Vector2(200, 240));
         Player.PointerUp(new Vector2(200, 240));
         Assert.Equal(90, wheel.transform.localEulerAngles.z, 2);
@@ -358,7 +361,7 @@ public class LevelPartTests : GameTest {
         var handle = ball.transform.GetChild(0);
         Assert.Same(spring.handle.transform, handle);
         Player.PointerDown(new Vector2(200, -200));
-        Player.PointerMove(new Vector2(200, -200));
+        Player.PointerMove(new Vector2(201, -200));
         Player.PointerMove(new Vector2(260, -140));
         Assert.Same(c, handle.parent);
         Player.Run(1.5f);

@@ -83,8 +83,9 @@ public static partial class Player {
         var hit = Raycast(screenPoint);
         Hover(hit);
         if (!pointerDown || pointer == null) return;
+        bool moving = screenPoint != pointer.position; // drags begin and go on only while the pointer moves
         pointer.position = screenPoint;
-        if (!pointer.pointerDrag) return;
+        if (!pointer.pointerDrag || !moving) return;
         if (!pointer.dragging && (!pointer.useDragThreshold || (screenPoint - pointer.pressPosition).magnitude >= dragThreshold)) {
             Execute<IBeginDragHandler>(pointer.pointerDrag, h => h.OnBeginDrag(pointer));
             pointer.dragging = true;
