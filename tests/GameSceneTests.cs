@@ -161,6 +161,17 @@ public class GameSceneTests : GameTest {
         Keys("Hide");
         Player.Run(0.6f);
         Assert.False(Shown(Gp + "Keyboard"));
+        var old = Find(Lv + "Level_001");
+        Tap(Lv + "Level_001/Safe", 0.6f);
+        Tap(Gp + "MenuButton", 0.5f);
+        Tap(Gp + "GameMenu/RestartButton", 1.5f);
+        Assert.False(Shown(Gp + "Keyboard"));
+        Assert.True(!old && Find(Lv + "Level_001"));
+        Tap(Lv + "Level_001/Safe", 0.6f);
+        Tap(Gp + "MenuButton", 0.5f);
+        Tap(Gp + "GameMenu/HomeButton", 1);
+        Assert.False(GameManager.Inst.gui.gameGuiPanel.keyboard.gameObject.activeSelf);
+        Tap("CanvasGUI/LevelsScene/Level1", 2);
         Tap(Lv + "Level_001/Safe", 0.6f);
         Tap(Gp + "HelpButton");
         Tap(Gp + "HelpPanel/SkipButton", 2);

@@ -206,6 +206,7 @@ public static class Scenes {
         Button("Backspace", keyboard.transform, 150, -210, keyboard, "Backspace", null, 120, 100);
         Button("Hide", keyboard.transform, -150, -210, keyboard, "OnClickButtonHide", null, 120, 100);
         keyboard.gameObject.SetActive(false);
+        gameMenu.transform.SetAsLastSibling(); // the game menu opens above the keypad
 
         help.transform.SetAsLastSibling();
         Button("SkipButton", help.transform, 0, 0, help, "OnClickSkipButton", null, 300, 100);
