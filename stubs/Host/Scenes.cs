@@ -86,6 +86,7 @@ public static class Scenes {
             Set(button, "missedSprite", new Sprite("StageMissed", 80, 80));
             Set(button, "lockedImage", Node("Locked", go.transform, 0, 0, 40, 40));
             Set(button, "missedImage", Node("Missed", go.transform, 0, 0, 40, 40));
+            if (i >= 5) foreach (Transform mark in go.transform) mark.gameObject.SetActive(false); // a link is never locked or missed
             stages.scroll.items[i] = go;
         }
         var bar = Node("ScrollBar", stages.transform, 0, -300, 630, 40);
