@@ -10,12 +10,14 @@ static class Program {
 
     static int Main(string[] args) {
         string prefs = "player.prefs";
+        int editLevel = 0;
         for (int i = 0; i < args.Length; i++) {
             if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
             else if (args[i] == "--debug") Config.Debug = true;
-            else { Console.Error.WriteLine("usage: example [--prefs FILE] [--debug]"); return 2; }
+            else if (args[i] == "--edit-level" && i + 1 < args.Length && int.TryParse(args[i + 1], out editLevel)) i++;
+            else { Console.Error.WriteLine("usage: example [--prefs FILE] [--debug] [--edit-level N]"); return 2; }
         }
-        Host.Scenes.Boot(prefs);
+        Host.Scenes.Boot(prefs, editLevel);
         Player.Run(3);
         string line;
         while ((line = Console.ReadLine()) != null) {

@@ -254,6 +254,7 @@ public static class Scenes {
 
     /// <summary>In the editor a level is opened in the scene: its stage under PanelLevels, the exit under Objects.</summary>
     static void EditLevel(GameScene game, int levelId) {
+        game.levelPanel.anchoredPosition = new Vector2(0, 125); // where the level is edited, on screen
         var stage = Stage((levelId - 1) / 10 + 1);
         stage.transform.SetParent(game.levelPanel, false);
         Level(levelId).transform.SetParent(stage.transform, false);
