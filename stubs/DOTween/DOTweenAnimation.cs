@@ -127,19 +127,14 @@ namespace DG.Tweening {
 
         static Vector3 PointAt(List<Vector3> points, float f) {
             float total = 0;
-            for (int i = 1; i < points.Count; i++) total += Distance(points[i - 1], points[i]);
+            for (int i = 1; i < points.Count; i++) total += Vector3.Distance(points[i - 1], points[i]);
             float left = Math.Clamp(f, 0f, 1f) * total;
             for (int i = 1; i < points.Count; i++) {
-                float len = Distance(points[i - 1], points[i]);
+                float len = Vector3.Distance(points[i - 1], points[i]);
                 if (left <= len && len > 0) return Vector3.Lerp(points[i - 1], points[i], left / len);
                 left -= len;
             }
             return points[points.Count - 1];
-        }
-
-        static float Distance(Vector3 a, Vector3 b) {
-            float x = b.x - a.x, y = b.y - a.y, z = b.z - a.z;
-            return MathF.Sqrt(x * x + y * y + z * z);
         }
     }
 }
