@@ -8,7 +8,6 @@ public class GameFlowTests : GameTest {
     const string G = "CanvasGUI/GameScene/", P = G + "PanelLevels/", U = G + "GameGUIPanel/", M = U + "GameMenu/",
         D = "CanvasGUI/DialogPanel/", C = D + "CustomDialog/", H = "CanvasGUI/MenuPanel/HeaderButton";
 
-    static string Txt(string path) => Find(path).GetComponent<Text>().text;
     static bool Shown(string path) => GameObject.Find(path.Split('/')[0]).transform.Find(path.Split('/', 2)[1]) is Transform t && t.gameObject.activeInHierarchy;
     int Saved(string key) => File.Exists(prefs) ? File.ReadAllLines(prefs).Where(l => l.StartsWith(key + "=")).Select(l => int.Parse(l.Split('=')[1])).FirstOrDefault() : 0;
     void Seed(params string[] lines) => File.WriteAllLines(prefs, lines);
@@ -25,7 +24,7 @@ public class GameFlowTests : GameTest {
         Assert.InRange(GameObject.Find("LoadingCanvas").transform.GetChild(0).GetComponent<CanvasGroup>().alpha, 0.1f, 0.9f);
         Assert.Null(GameObject.Find("CanvasGUI"));
         Player.Run(3);
-        Assert.Equal("LEVELS", Txt(H + "/Text"));
+        Assert.Equal("LEVELS", Text(H + "/Text"));
         Assert.Null(GameObject.Find("LoadingCanvas"));
         Assert.False(Shown(D + "SettingsDialog") || Shown(D + "ExitDialog") || Shown(D + "RateUsDialog") || Shown(D + "CustomDialog"));
         var play = Find("CanvasGUI/MainMenuScene/PlayButton");
@@ -45,14 +44,14 @@ public class GameFlowTests : GameTest {
         Assert.True(Shown(D + "ExitDialog"));
         Tap(D + "ExitDialog/BackButton");
         Tap(H, 1);
-        Assert.Equal("LONDON", Txt(H + "/Text"));
+        Assert.Equal("LONDON", Text(H + "/Text"));
         Tap("CanvasGUI/MenuPanel/BackButton", 1);
-        Assert.Equal("LEVELS", Txt(H + "/Text"));
+        Assert.Equal("LEVELS", Text(H + "/Text"));
         Tap("CanvasGUI/MainMenuScene/LevelsButton", 1);
-        Assert.Equal("LONDON", Txt(H + "/Text"));
+        Assert.Equal("LONDON", Text(H + "/Text"));
         Tap("CanvasGUI/MenuPanel/BackButton", 1);
         Tap("CanvasGUI/MainMenuScene/PlayButton", 1);
-        Assert.Equal("0 1", Txt(M + "LevelNumber"));
+        Assert.Equal("0 1", Text(M + "LevelNumber"));
         Assert.True(Shown(P + "Level_001/Stage_01/Level_001"));
     }
 
@@ -61,9 +60,9 @@ public class GameFlowTests : GameTest {
         Boot();
         const string S = D + "SettingsDialog/SoundButton";
         Tap("CanvasGUI/MenuPanel/SettingsButton");
-        Assert.Equal("X", Txt(S + "/SoundValue"));
+        Assert.Equal("X", Text(S + "/SoundValue"));
         Tap(S);
-        Assert.Equal("", Txt(S + "/SoundValue"));
+        Assert.Equal("", Text(S + "/SoundValue"));
         Assert.True(AudioListener.pause);
         Tap(S);
         Assert.False(AudioListener.pause);
@@ -75,7 +74,7 @@ public class GameFlowTests : GameTest {
         Boot();
         Assert.True(AudioListener.pause);
         Tap("CanvasGUI/MenuPanel/SettingsButton");
-        Assert.Equal("", Txt(S + "/SoundValue"));
+        Assert.Equal("", Text(S + "/SoundValue"));
     }
 
     [Fact]
@@ -99,7 +98,7 @@ public class GameFlowTests : GameTest {
         Tap("CanvasGUI/MainMenuScene/PlayButton", 1);
         Tap(Exit(11), 1.5f);
         Tap(Next(11), 1);
-        Assert.Equal("1 2", Txt(M + "LevelNumber"));
+        Assert.Equal("1 2", Text(M + "LevelNumber"));
         Assert.Contains(log, l => l.Contains("LogEvent: DialogRateUs_Show {src=Level_011}"));
         foreach (var link in new[] { "Fb", "Vk", "Gp", "Tw", "DS1", "DS2", "Yes" }) Tap(D + "RateUsDialog/" + link + "Button");
         Assert.Equal(7, Player.OpenedUrls.Distinct().Count());
@@ -116,42 +115,42 @@ public class GameFlowTests : GameTest {
         Boot();
         Tap("CanvasGUI/MainMenuScene/LevelsButton", 1);
         const string S = "CanvasGUI/StagesScene/";
-        Assert.Equal("LONDON", Txt(H + "/Text"));
+        Assert.Equal("LONDON", Text(H + "/Text"));
         Assert.False(Shown(S + "Scroll/Stage1/Locked") || Shown(S + "Scroll/Stage2/Missed"));
         Assert.True(Shown(S + "Scroll/Stage2/Locked") && Shown(S + "Scroll/Stage5/Missed"));
         var scroll = Player.ScreenPoint(Find(S + "Scroll"));
         Player.Drag(scroll, scroll - new Vector2(100, 0));
         Player.Run(1);
-        Assert.Equal("MADAGASKAR", Txt(H + "/Text"));
+        Assert.Equal("MADAGASKAR", Text(H + "/Text"));
         Assert.InRange(Find(S + "Scroll").GetComponent<ScrollRect>().horizontalNormalizedPosition, 0.1f, 1 / 6f);
         Tap(H, 1);
-        Assert.Equal("STAGE CLOSED", Txt(C + "Header"));
+        Assert.Equal("STAGE CLOSED", Text(C + "Header"));
         Assert.True(Shown(C + "MoreGamesGroup"));
         Tap(C + "Button1");
         Tap(S + "ArrowRight", 0.5f);
-        Assert.Equal("TOKYO", Txt(H + "/Text"));
+        Assert.Equal("TOKYO", Text(H + "/Text"));
         var bar = Player.ScreenPoint(Find(S + "ScrollBar"));
         Player.PointerDown(bar + new Vector2(90, 0));
         Player.PointerUp(bar + new Vector2(90, 0));
         Player.Run(0.5f);
-        Assert.Equal("AFTER UPDATE!", Txt(H + "/Text"));
+        Assert.Equal("AFTER UPDATE!", Text(H + "/Text"));
         Tap(H, 1);
-        Assert.Equal("STAGE MISSED", Txt(C + "Header"));
+        Assert.Equal("STAGE MISSED", Text(C + "Header"));
         Tap(C + "Button1");
         Tap(S + "ArrowRight");
         Tap(S + "ArrowRight");
         Tap(S + "Scroll/Stage7");
         Tap(S + "ArrowLeft", 0.5f);
-        Assert.Equal("Doors Seasons", Txt(H + "/Text"));
+        Assert.Equal("Doors Seasons", Text(H + "/Text"));
         Tap(S + "Scroll/Stage6");
         Assert.Equal(new[] { "market://details?id=com.norvaren.doorsseasons.part2", "market://details?id=com.norvaren.doorsseasons.part1" }, Player.OpenedUrls);
         Player.PointerDown(bar - new Vector2(300, 0));
         Player.PointerUp(bar - new Vector2(300, 0));
         Tap(S + "Scroll/Stage1", 1);
-        Assert.Equal("01", Txt("CanvasGUI/LevelsScene/Level1/Label"));
+        Assert.Equal("01", Text("CanvasGUI/LevelsScene/Level1/Label"));
         Tap("CanvasGUI/LevelsScene/BackButton", 1);
         Tap("CanvasGUI/MenuPanel/BackButton", 1);
-        Assert.Equal("LEVELS", Txt(H + "/Text"));
+        Assert.Equal("LEVELS", Text(H + "/Text"));
     }
 
     [Fact]
@@ -164,18 +163,18 @@ public class GameFlowTests : GameTest {
         const string L = "CanvasGUI/LevelsScene/Level";
         string Sprite(int i) => Find(L + i + "/Image").GetComponent<Image>().sprite.name;
         Assert.Equal(new[] { "LevelCompleted", "LevelAvailable", "LevelLocked", "LevelMissed" }, new[] { Sprite(1), Sprite(2), Sprite(3), Sprite(6) });
-        Assert.Equal("10", Txt(L + "10/Label"));
+        Assert.Equal("10", Text(L + "10/Label"));
         Tap(L + "3", 1);
-        Assert.Equal("LEVEL CLOSED", Txt(C + "Header"));
+        Assert.Equal("LEVEL CLOSED", Text(C + "Header"));
         Tap(C + "Button1");
         Tap(L + "6", 1);
-        Assert.Equal("LEVEL MISSED", Txt(C + "Header"));
+        Assert.Equal("LEVEL MISSED", Text(C + "Header"));
         Tap(C + "Button1");
         Tap("CanvasGUI/LevelsScene/BackButton", 1);
-        Assert.Equal("LONDON", Txt(H + "/Text"));
+        Assert.Equal("LONDON", Text(H + "/Text"));
         Tap(H, 1);
         Tap(L + "1", 1);
-        Assert.Equal("0 1", Txt(M + "LevelNumber"));
+        Assert.Equal("0 1", Text(M + "LevelNumber"));
         Assert.True(Shown(P + "Level_001/Stage_01/Level_001"));
     }
 
@@ -201,15 +200,15 @@ public class GameFlowTests : GameTest {
         Assert.True(Shown(P + "Level_012/Stage_02/Level_012/Shown"));
         Assert.Equal(0, Find("CanvasGUI/LoadingPanel").GetComponent<CanvasGroup>().alpha);
         Assert.Equal(new Vector2(0, 125), ((RectTransform)Find(P + "Level_012").transform.parent).anchoredPosition);
-        Assert.Equal("1 2", Txt(M + "LevelNumber"));
+        Assert.Equal("1 2", Text(M + "LevelNumber"));
         Tap(U + "MenuButton", 0.5f);
         Tap(M + "HomeButton", 1);
-        Assert.Equal("MADAGASKAR", Txt(H + "/Text"));
-        Assert.Equal("11", Txt("CanvasGUI/LevelsScene/Level1/Label"));
+        Assert.Equal("MADAGASKAR", Text(H + "/Text"));
+        Assert.Equal("11", Text("CanvasGUI/LevelsScene/Level1/Label"));
         Tap("CanvasGUI/LevelsScene/Level1", 1);
-        Assert.Equal("1 1", Txt(M + "LevelNumber"));
+        Assert.Equal("1 1", Text(M + "LevelNumber"));
         Assert.Equal(11, PrefsManager.Inst.GetContinueLevelId());
-        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        NoExceptions();
     }
 
     [Fact]
@@ -227,7 +226,7 @@ public class GameFlowTests : GameTest {
         Assert.True(old);
         Player.Run(1);
         Assert.False(old);
-        Assert.Equal("0 9", Txt(M + "LevelNumber"));
+        Assert.Equal("0 9", Text(M + "LevelNumber"));
         Assert.True(Shown(P + "Level_009/Stage_01/Level_009"));
         Assert.Equal(9, PrefsManager.Inst.GetContinueLevelId());
     }
@@ -252,7 +251,7 @@ public class GameFlowTests : GameTest {
         Assert.False(Shown(G + "RestartSplash"));
         Tap(U + "MenuButton", 0.5f);
         Tap(M + "HomeButton", 1);
-        Assert.Equal("LONDON", Txt(H + "/Text"));
+        Assert.Equal("LONDON", Text(H + "/Text"));
         Assert.Equal(0, menu.parent.parent.Find("PanelLevels").childCount);
         Assert.False(Shown(G + "PanelLevels"));
     }
@@ -270,7 +269,7 @@ public class GameFlowTests : GameTest {
         Tap(U + "HelpButton");
         Tap(U + "HelpPanel/SkipButton", 1.5f);
         Assert.False(Shown(U + "HelpPanel"));
-        Assert.Equal("0 2", Txt(M + "LevelNumber"));
+        Assert.Equal("0 2", Text(M + "LevelNumber"));
         Assert.Equal(0, Saved("Level_001"));
     }
 
@@ -280,16 +279,16 @@ public class GameFlowTests : GameTest {
         Tap("CanvasGUI/MainMenuScene/PlayButton", 1);
         Tap(U + "MenuButton", 0.5f);
         Tap(M + "SkipButton", 0.5f);
-        Assert.Equal("Video Ads is not available!", Txt(C + "Header"));
+        Assert.Equal("Video Ads is not available!", Text(C + "Header"));
         Assert.Contains(log, l => l.Contains("[Ads] FetchAd rewardedVideo"));
         Tap(C + "Button1");
         Assert.Equal(-1150, ((RectTransform)Find(M + "SkipButton").transform.parent).anchoredPosition.y);
         Tap(U + "MenuButton", 0.5f);
         Tap(M + "SkipButton", 0.5f);
-        Assert.Equal("Watch a Video?", Txt(C + "Header"));
+        Assert.Equal("Watch a Video?", Text(C + "Header"));
         Tap(C + "Button1", 1.5f);
         Assert.False(Shown(C + "Header"));
-        Assert.Equal("0 2", Txt(M + "LevelNumber"));
+        Assert.Equal("0 2", Text(M + "LevelNumber"));
         Assert.Equal(new[] { 0, 2 }, new[] { Saved("Level_001"), Saved("Level_002") });
     }
 
@@ -313,8 +312,8 @@ public class GameFlowTests : GameTest {
         Assert.Equal(4, Saved("Level_050"));
         Tap(Next(50), 1.5f);
         Assert.True(Shown(D + "RateUsDialog"));
-        Assert.Equal("MEXICO", Txt(H + "/Text"));
-        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        Assert.Equal("MEXICO", Text(H + "/Text"));
+        NoExceptions();
     }
 
     [Fact]
@@ -349,7 +348,7 @@ public class GameFlowTests : GameTest {
         Tap("CanvasGUI/MainMenuScene/LevelsButton", 1);
         Tap(H, 1);
         Tap("CanvasGUI/LevelsScene/Level1", 1.5f);
-        Assert.Equal("0 1", Txt(M + "LevelNumber"));
+        Assert.Equal("0 1", Text(M + "LevelNumber"));
         Tap(U + "MenuButton", 0.5f);
         Tap(M + "HomeButton", 1);
         Tap("CanvasGUI/LevelsScene/Level2", 1.5f);
@@ -394,6 +393,6 @@ public class GameFlowTests : GameTest {
         Tap(Next(10), 1.5f);
         Assert.Null(res.GetStageAndLevelPrefabs(Lv(10)));
         Assert.NotNull(res.GetStageAndLevelPrefabs(Lv(11)));
-        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        NoExceptions();
     }
 }

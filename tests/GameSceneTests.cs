@@ -39,7 +39,6 @@ public class GameSceneTests : GameTest {
     static Inventory Inv => GameManager.Inst.Inventory;
     static AudioSource Sfx(string clip) => GameObject.Find("SFXManager").GetComponents<AudioSource>().First(a => a.clip && a.clip.name == clip);
     static bool Shown(string path) { int i = path.LastIndexOf('/'); return Find(path[..i]).transform.Find(path[(i + 1)..]).gameObject.activeSelf; }
-    static string Text(string path) => Find(path).GetComponent<Text>().text;
 
     [Fact]
     public void Job14_InventoryPicksUpActivatesDragsAndResets() {
@@ -81,7 +80,7 @@ public class GameSceneTests : GameTest {
         Assert.Equal("0 2", Text(Gp + "GameMenu/LevelNumber"));
         Assert.All(Inv.slots, s => Assert.True(s.IsFree));
         Assert.Equal(0, Inv.slots[1].slotItemTransform.childCount);
-        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        NoExceptions();
     }
 
     [Fact]
@@ -119,7 +118,7 @@ public class GameSceneTests : GameTest {
         Assert.Equal("Coin", Inv.slots[1].Item.name);
         Player.Drag(Player.ScreenPoint(Find(Gp + "Inventory/Slot3")), Player.ScreenPoint(Find(Lv + "ExitTrigger")));
         Assert.Equal(State.Completed, LevelManager.Inst.GetLevel(1).state);
-        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        NoExceptions();
     }
 
     void Keys(params string[] keys) { foreach (var k in keys) Tap(Gp + "Keyboard/" + k); }
@@ -144,7 +143,7 @@ public class GameSceneTests : GameTest {
         Assert.False(Shown(Gp + "Keyboard"));
         Assert.Equal(State.Completed, LevelManager.Inst.GetLevel(1).state);
         Assert.NotEqual(Find(Lv + "Level_001/Safe"), Player.Raycast(Player.ScreenPoint(Find(Lv + "Level_001/Safe"))));
-        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        NoExceptions();
     }
 
     /// <summary>Keyboard: a wrong code blinks, locks and clears; Hide closes without success; a level change hides it.</summary>
@@ -178,7 +177,7 @@ public class GameSceneTests : GameTest {
         Assert.Equal("0 2", Text(Gp + "GameMenu/LevelNumber"));
         Assert.False(Shown(Gp + "Keyboard"));
         Assert.NotEqual(State.Completed, LevelManager.Inst.GetLevel(1).state);
-        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        NoExceptions();
     }
 
     /// <summary>Inventory rules: a single-pickup item takes one slot even when picked again, a multiple-pickup one
@@ -317,7 +316,7 @@ public class GameSceneTests : GameTest {
         Player.Run(1);
         Assert.False(Shown("CanvasGUI/GameScene"));
         Assert.Null(LevelManager.Inst.CurLevel);
-        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        NoExceptions();
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -51,6 +52,13 @@ public abstract class GameTest : IDisposable {
         Assert.True(t != null && t.gameObject.activeInHierarchy, "no active " + path);
         return t.gameObject;
     }
+
+    /// <summary>An inactive canvas for level parts, as a prefab holds them; SetActive(true) wakes them.</summary>
+    protected static Transform Root() { var c = Canvas(); c.gameObject.SetActive(false); return c; }
+
+    protected static string Text(string path) => Find(path).GetComponent<UnityEngine.UI.Text>().text;
+    protected int Said(string what) => log.Count(l => l == "Log: " + what);
+    protected void NoExceptions() => Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
 
     protected static void Tap(string path, float wait = 0.02f) {
         Player.Tap(Find(path));

@@ -8,7 +8,6 @@ using RC = Condition.Requirement.Condition;
 
 /// <summary>Level parts built as a prefab holds them (under an inactive canvas, then woken), wired by persistent calls.</summary>
 public class LevelPartTests : GameTest {
-    static Transform Root() { var c = Canvas(); c.gameObject.SetActive(false); return c; }
 
     static T Part<T>(Transform parent, string name, float x = 0, float y = 0, float w = 100, float h = 100) where T : Component {
         var go = new GameObject(name, typeof(RectTransform));
@@ -27,8 +26,6 @@ public class LevelPartTests : GameTest {
     }
 
     static void TapAt(float x, float y) { Player.PointerDown(new Vector2(x, y)); Player.PointerUp(new Vector2(x, y)); }
-    int Said(string s) => log.Count(l => l == "Log: " + s);
-    void NoExceptions() => Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
 
     [Fact]
     public void Job25_Entity_ShowHideFadesTouchAndAnimations() {

@@ -27,7 +27,6 @@ public class PuzzleTests : GameTest {
         (a.animationType, a.endValueFloat, a.autoPlay, a.autoKill) = (DOTweenAnimationType.Scale, 1.1f, false, false);
         return a;
     }
-    static Transform Root() { var c = Canvas(); c.gameObject.SetActive(false); return c; }
     static void Go(Transform c) => c.gameObject.SetActive(true);
     static GameObject F(string name) => GameObject.Find(name);
     static Vector2 P(string name) => Player.ScreenPoint(F(name));
@@ -36,7 +35,6 @@ public class PuzzleTests : GameTest {
     static float Alpha(GameObject g) => g.GetComponent<Image>().color.a;
     static void Near(Vector2 e, Vector2 a) => Assert.True((e - a).magnitude < 0.01f, $"expected {e}, got {a}");
     static void Print(UnityEventBase e, Transform c, string what = "solved") => e.AddPersistentCall(E<Element>("Done", c), "Print", what);
-    int Said(string what) => log.Count(l => l == "Log: " + what);
     int Solved => Said("solved");
 
     // Boots, then opens level 1, built by the action, with Play.
@@ -261,7 +259,7 @@ public class PuzzleTests : GameTest {
         F("Miss").SendMessage("OnCollisionEnter2D", new Collision2D(F("Mover")));
         bool On(string n) => F(n).GetComponent<Collider2D>().enabled;
         Assert.Equal((1, false, false), (Said("hit"), On("Hit"), On("Miss")));
-        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        NoExceptions();
     }
 
     [Fact]
