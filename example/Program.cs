@@ -36,8 +36,8 @@ static class Program {
 
     static bool Run(string[] w) {
         switch (w[0]) {
-            case "tap": Player.Tap(Find(w[1])); Player.Frame(); break;
-            case "drag": Player.Drag(Player.ScreenPoint(Find(w[1])), Player.ScreenPoint(Find(w[2]))); break;
+            case "tap": Player.Tap(Player.Find(w[1])); Player.Frame(); break;
+            case "drag": Player.Drag(Player.ScreenPoint(Player.Find(w[1])), Player.ScreenPoint(Player.Find(w[2]))); break;
             case "key":
                 Input.Press(w.Skip(1).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray());
                 Player.Frame();
@@ -53,15 +53,6 @@ static class Program {
     }
 
     static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
-
-    /// <summary>An active object by its path from a root, such as CanvasGUI/MainMenuScene/PlayButton.</summary>
-    static GameObject Find(string path) {
-        var parts = path.Split('/', 2);
-        var root = GameObject.Find(parts[0]);
-        var t = root && parts.Length > 1 ? root.transform.Find(parts[1]) : root ? root.transform : null;
-        if (t == null || !t.gameObject.activeInHierarchy) throw new ArgumentException("no active object " + path);
-        return t.gameObject;
-    }
 
     /// <summary>The active objects a player would see: path, text, and whether a tap at the centre reaches them.</summary>
     static void Screen() {

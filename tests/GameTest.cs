@@ -43,15 +43,7 @@ public abstract class GameTest : IDisposable {
         return go.transform;
     }
 
-    /// <summary>An active object by its path from a root, such as CanvasGUI/MainMenuScene/PlayButton.</summary>
-    protected static GameObject Find(string path) {
-        var parts = path.Split('/', 2);
-        var root = GameObject.Find(parts[0]);
-        Assert.True(root, "no root " + parts[0]);
-        var t = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
-        Assert.True(t != null && t.gameObject.activeInHierarchy, "no active " + path);
-        return t.gameObject;
-    }
+    protected static GameObject Find(string path) => Player.Find(path);
 
     /// <summary>An inactive canvas for level parts, as a prefab holds them; SetActive(true) wakes them.</summary>
     protected static Transform Root() { var c = Canvas(); c.gameObject.SetActive(false); return c; }

@@ -46,6 +46,15 @@ public static partial class Player {
 
     static void ResetPointer() { pointerDown = false; pointer = null; hovered = null; EventSystem.current = null; }
 
+    /// <summary>An active object by its path from a root, such as CanvasGUI/MainMenuScene/PlayButton.</summary>
+    public static GameObject Find(string path) {
+        var parts = path.Split('/', 2);
+        var root = GameObject.Find(parts[0]);
+        var t = root && parts.Length > 1 ? root.transform.Find(parts[1]) : root ? root.transform : null;
+        if (t == null || !t.gameObject.activeInHierarchy) throw new System.ArgumentException("no active object " + path);
+        return t.gameObject;
+    }
+
     /// <summary>The screen point at the centre of an object's rect.</summary>
     public static Vector2 ScreenPoint(GameObject go) => (Vector2)go.transform.position * 100;
 
