@@ -112,7 +112,7 @@ public static partial class Player {
     public static void PointerUp(Vector2 screenPoint) {
         PointerMove(screenPoint);
         if (!pointerDown || pointer == null) return;
-        var hit = Raycast(screenPoint);
+        var hit = hovered; // raycast once by the move, before its handlers ran, as the engine does
         Execute<IPointerUpHandler>(pointer.pointerPress, h => h.OnPointerUp(pointer));
         if (pointer.pointerPress && pointer.pointerPress == Handler<IPointerClickHandler>(hit) && pointer.eligibleForClick)
             Execute<IPointerClickHandler>(pointer.pointerPress, h => h.OnPointerClick(pointer));
