@@ -13,8 +13,8 @@ public class ColliderListener : MonoBehaviour {
 
     public void OnCollision(GameObject collisionTarget) {
 
-        // The collider is disabled on any contact, even from objects other than target.
-        if (disableAfterCollision) {
+        // The collider is disabled only once the target has touched it.
+        if (disableAfterCollision && target == collisionTarget) {
             GetComponent<Collider2D>().enabled = false;
         }   
 			

@@ -125,9 +125,8 @@ public class Condition : ConditionBase
                     bool isActive = target.gameObject.activeSelf;
                     return condition == Condition.True ? isActive : !isActive;
                 case Type.ScriptEnabled:
-                    // This tests the Component reference itself, not Behaviour.enabled, so a
-                    // disabled script still counts as true while the object exists.
-                    bool isEnabled = target;
+                    // The script must exist and, when it is a Behaviour, be enabled.
+                    bool isEnabled = target && (!(target is Behaviour) || ((Behaviour)target).enabled);
                     return condition == Condition.True ? isEnabled : !isEnabled;
                 case Type.ValueRect:
                     var rect = target.GetComponent<Value>().Rect;
@@ -162,13 +161,13 @@ public class Condition : ConditionBase
                     var rtTarget = target.GetComponent<RectTransform>();
                     Vector4 posValue;
                     Vector2 posTarget;
-                    // With rectValue set, the range comes from the target's own rect rather than
-                    // from rectValue.
+                    // With rectValue set, the range is rectValue's rect, and the target's position
+                    // is taken relative to rectValue's.
                     if (rectValue)
                     {
-                        var bounds = rtTarget.rect;
+                        var bounds = rectValue.rect;
                         posValue = new Vector4(bounds.x, bounds.y, bounds.xMax, bounds.yMax);
-                        posTarget = rtTarget.anchoredPosition;
+                        posTarget = rtTarget.anchoredPosition - rectValue.anchoredPosition;
                     }
                     else
                     {

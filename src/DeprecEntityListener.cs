@@ -76,8 +76,7 @@ public class DeprecEntityListener : Entity, IPointerDownHandler, IDropHandler, I
             else
                 entity = dropped.GetComponent<Entity>();
             
-            // Because && binds tighter than ||, a null entity still reaches the array lookup.
-            if (entity != null && entity == targetEntity || targetEntityArray.Contains(entity))
+            if (entity != null && (entity == targetEntity || targetEntityArray.Contains(entity)))
                 OnEntityAction(entity);
         }
     }

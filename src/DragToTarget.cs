@@ -69,7 +69,7 @@ public class DragToTarget : ConditionBase, IEndDragHandler {
             if (doMove == 0)
                 rect.anchoredPosition = Vector2.zero;
             else
-                rect.DOLocalMove(Vector3.zero, doMove).SetEase(Ease.InSine);
+                rect.DOAnchorPos(Vector2.zero, doMove).SetEase(Ease.InSine);
         }
 
         // -1 is the value that turns fading off. Any other value is the target alpha, and the

@@ -425,8 +425,8 @@ public class Entity : Touchable, IPointerDownHandler, IPointerClickHandler
 	{
 		DOTweenAnimation anim = gameObject.GetComponents<DOTweenAnimation>().FirstOrDefault(a => a.id == id);
 		// Matches by the tween id, which SetTweenParams sets from the animation id only when it is
-		// non-empty.
-		Tween tw = anim.GetTweens().FirstOrDefault(t => (string)t.id == id);
+		// non-empty; the custom tweens of DORestart and DOPlayRelative are searched as well.
+		Tween tw = (anim ? anim.GetTweens() : new List<Tween>()).Concat(customTweens).FirstOrDefault(t => (string)t.id == id);
 		tw.Play();
 	}
 

@@ -107,8 +107,7 @@ public class EntityListener : MonoBehaviour, IPointerDownHandler, IDropHandler, 
 			{
 				entity = go.GetComponent<Entity>();
 			}
-			// && binds tighter than ||, so the list check runs even when entity is null.
-			if (entity != null && entity == targetEntity || targetEntityArray.Contains(entity))
+			if (entity != null && (entity == targetEntity || targetEntityArray.Contains(entity)))
 			{
 				OnEntityAction(entity);
 			}

@@ -102,15 +102,18 @@ public class Hint : MonoBehaviour, ICanvasRaycastFilter
 				image.transform.DOLocalRotate(new Vector3(0, 0, -10), 0.2f).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
 				break;
 			case Type.Swipe:
+				transform.DOKill();
 				transform.localPosition = initHintPos;
 				// The zero-length move snaps to the start, then each loop moves to targetPos in 1
-				// s and fades out in 0.3 s before restarting.
+				// s and fades out in 0.3 s before restarting. The sequence targets the transform,
+				// so its DOKill stops it.
 				DOTween.Sequence()
 					.Join(transform.DOLocalMove(initHintPos, 0f))
 					.Join(image.DOFade(1, 0.3f))
 					.Append(transform.DOLocalMove(targetPos, 1f))
 					.Append(image.DOFade(0, 0.3f))
-					.SetLoops(-1, LoopType.Restart);
+					.SetLoops(-1, LoopType.Restart)
+					.SetTarget(transform);
 				break;
 			case Type.DeviceRotate:
 				image.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 20));

@@ -23,7 +23,7 @@ public class LevelResourcesManager : Singleton<LevelResourcesManager>
 
 		public void AddLevelPrefab(int id, GameObject levelPrefab)
 		{
-			levelPrefabs.Add(id, levelPrefab);
+			levelPrefabs[id] = levelPrefab;
 		}
 
 		public GameObject GetLevelPrefab(int levelId)
@@ -120,7 +120,7 @@ public class LevelResourcesManager : Singleton<LevelResourcesManager>
 
 			PrintOrderLog(6);
 			// A null asset from a wrong path is stored as well, and GetStageAndLevelPrefabs keeps
-			// reporting that level as not loaded.
+			// reporting that level as not loaded; a later request stores over it.
 			stagePrefabs.AddLevelPrefab(targetLevel.id, levelPrefab);
 		}
 

@@ -44,9 +44,9 @@ public class Object033 : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        // Returns the piece home only if one tween is running on it, so a drop-handler move isn't
-        // doubled.
-        if (DOTween.TweensByTarget(transform, true).Count == 1)
+        // Returns the piece home only if no tween but its pulse is running on it, so a drop-handler
+        // move isn't doubled.
+        if (DOTween.TweensByTarget(transform, true) == null || DOTween.TweensByTarget(transform, true).Count == 1)
         {
             cell.Push(this, true);
         }

@@ -18,9 +18,10 @@ public class Round026 : ConditionBase
 	{
 		float angle = transform.localRotation.eulerAngles.z;
 
-		// Turns the z rotation into a step count; the +1 offset and the index are added on top and
-		// wrapped once, e.g. 120° and index 4 give 7 - 6 = 1.
-		int shift = (int)angle / 60;
+		// Turns the z rotation, rounded to whole degrees so 119.9999° reads as 120°, into a step
+		// count; the +1 offset and the index are added on top and wrapped once, e.g. 120° and
+		// index 4 give 7 - 6 = 1.
+		int shift = Mathf.RoundToInt(angle) % 360 / 60;
 		shift++;
 		shift += index;
 

@@ -93,8 +93,10 @@ public class GameSceneTests : GameTest {
             gem.onPickup.AddPersistentCall(level, "ExitSetKey", gem);
             var door = Part<EntityListener>(t, "Door", -250, -300);
             door.targetEntity = key;
-            door.targetEntityArray = new List<Entity>();
+            door.targetEntityArray = new List<Entity> { null };
             door.removeFromInventory = true;
+            Part<DragObject>(t, "Stick", 250, 300);
+            Part<DeprecEntityListener>(t, "Gate", 250, -300).targetEntityArray = new List<Entity> { null };
             key.onAction.AddPersistentCall(door.gameObject.AddComponent<Element>(), "Print", "key used");
             door.onAction.AddPersistentCall(door.GetComponent<Element>(), "Print", "door opened");
             var chest = Part<EntityListener>(t, "Chest", 100, -300);
@@ -116,6 +118,9 @@ public class GameSceneTests : GameTest {
         Player.PointerUp(Player.ScreenPoint(Find(Lv + "Level_001/Chest")));
         Assert.False(Shown(Lv + "Level_001/Chest"));
         Assert.Equal("Coin", Inv.slots[1].Item.name);
+        foreach (var target in new[] { "Door", "Gate" })
+            Player.Drag(Player.ScreenPoint(Find(Lv + "Level_001/Stick")), Player.ScreenPoint(Find(Lv + "Level_001/" + target)));
+        Assert.Equal(1, Said("door opened"));
         Player.Drag(Player.ScreenPoint(Find(Gp + "Inventory/Slot3")), Player.ScreenPoint(Find(Lv + "ExitTrigger")));
         Assert.Equal(State.Completed, LevelManager.Inst.GetLevel(1).state);
         NoExceptions();

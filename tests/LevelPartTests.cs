@@ -96,6 +96,7 @@ public class LevelPartTests : GameTest {
         Player.Tap(Btn(c, 200, -300, pic, "DOUnpause", "spin"));
         Player.Run(0.3f);
         Assert.Equal(90, pic.transform.localEulerAngles.z, 2);
+        Player.Tap(Btn(c, 250, -300, pic, "DOUnpause", "none"));
         NoExceptions();
     }
 
@@ -477,7 +478,7 @@ public class LevelPartTests : GameTest {
         Condition.Requirement T = Q(on, RT.ObjectActive), F = Q(off, RT.ObjectActive);
 
         Assert.True(Is(T) && !Is(F) && Is(Q(off, RT.ObjectActive, RC.False)));
-        Assert.True(Is(Q(val, RT.ScriptEnabled)));
+        Assert.True(!Is(Q(val, RT.ScriptEnabled)) && Is(Q(sprite, RT.ScriptEnabled)));
         Assert.True(Is(Q(val, RT.ValueBool)) && !Is(Q(val, RT.ValueBool, RC.False)));
         Assert.True(Is(Q(val, RT.ValueInt, i: 5)) && !Is(Q(val, RT.ValueInt, RC.False, 5)));
         Assert.True(Is(Q(val, RT.ValueInt, RC.Greater, 4)) && !Is(Q(val, RT.ValueInt, RC.Less, 5)));
@@ -495,6 +496,8 @@ public class LevelPartTests : GameTest {
         Assert.True(Is(Q(mark, RT.PositionRange, v: new Vector2(0, 15), x: true)));
         Assert.False(Is(Q(mark, RT.PositionRange, v: new Vector2(0, 15), x: true, y: true)));
         Assert.True(Is(Q(mark, RT.PositionRange, RC.False, v: new Vector2(0, 15), x: true, y: true)));
+        Assert.True(Is(Q(mark, RT.PositionRange, r: Part<RectTransform>(c, "Area", 0, 0, 40, 60))));
+        Assert.False(Is(Q(mark, RT.PositionRange, r: Part<RectTransform>(c, "Far", 100, 0, 40, 60))));
         Assert.True(Is(Q(touch, RT.Touchable, RC.False)) && !Is(Q(touch, RT.Touchable)));
         Assert.True(Is(Q(sprite, RT.SpriteIndex, i: 2)) && Is(Q(sprite, RT.SpriteIndex, RC.Greater, 1)) && !Is(Q(sprite, RT.SpriteIndex, RC.Less, 2)));
         Assert.False(Is(Q(anim, RT.AnimationPlaying)));

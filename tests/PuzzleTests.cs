@@ -154,6 +154,11 @@ public class PuzzleTests : GameTest {
         point.Hide();
         Player.Run(0.6f);
         Assert.False(point.gameObject.activeSelf);
+        swipe.Hide();
+        Player.Run(0.6f);
+        var rest = swipe.transform.localPosition;
+        Player.Run(0.5f);
+        Assert.Equal(rest, swipe.transform.localPosition);
     }
 
     [Fact]
@@ -258,7 +263,9 @@ public class PuzzleTests : GameTest {
         F("Hit").SendMessage("OnCollisionEnter2D", new Collision2D(F("Ball")));
         F("Miss").SendMessage("OnCollisionEnter2D", new Collision2D(F("Mover")));
         bool On(string n) => F(n).GetComponent<Collider2D>().enabled;
-        Assert.Equal((1, false, false), (Said("hit"), On("Hit"), On("Miss")));
+        Assert.Equal((1, false, true), (Said("hit"), On("Hit"), On("Miss")));
+        F("Miss").SendMessage("OnCollisionEnter2D", new Collision2D(F("Ball")));
+        Assert.Equal((2, false), (Said("hit"), On("Miss")));
         NoExceptions();
     }
 
@@ -587,5 +594,9 @@ public class PuzzleTests : GameTest {
         Assert.True(LevelResourcesManager.Inst.IsStageAndLevelPrefabsLoaded(level));
         Assert.Contains("Warning: [LevelManager] PreloadLevel: 51 - is NULL!", log);
         Assert.Equal(new[] { 0, 0, 0, 3 }, frames.Select(f => f - frames[0]).OrderBy(f => f));
+        LevelManager.Inst.GetLevel(13).name = "Missing";
+        foreach (int id in new[] { 13, 13, 14 }) LevelManager.Inst.PreloadLevel(id);
+        Player.Run(1);
+        Assert.True(LevelResourcesManager.Inst.IsStageAndLevelPrefabsLoaded(LevelManager.Inst.GetLevel(14)));
     }
 }
