@@ -102,11 +102,11 @@ public class Element : MonoBehaviour {
     {
         float deltaTime = Time.deltaTime;
 
-        // Expects "x,y" in the current culture's number format. A string without a comma makes
+        // Expects "x,y" with a dot for decimals, whatever the culture. A string without a comma makes
         // separatorIndex -1 and Substring throws.
         int separatorIndex = delta.IndexOf(',');
-        float deltaX = System.Convert.ToSingle(delta.Substring(0, separatorIndex));
-        float deltaY = System.Convert.ToSingle(delta.Substring(separatorIndex + 1));
+        float deltaX = System.Convert.ToSingle(delta.Substring(0, separatorIndex), System.Globalization.CultureInfo.InvariantCulture);
+        float deltaY = System.Convert.ToSingle(delta.Substring(separatorIndex + 1), System.Globalization.CultureInfo.InvariantCulture);
 
         // Scaled by 30 so the values mean units per frame at 30 fps, e.g. "2,0" moves 60 units per
         // second.
@@ -134,10 +134,10 @@ public class Element : MonoBehaviour {
 
     public void SetPosition(string pos)
     {
-        // Same "x,y" format as MoveDeltaTime, parsed with the current culture.
+        // Same "x,y" format as MoveDeltaTime.
         int separatorIndex = pos.IndexOf(',');
-        float x = System.Convert.ToSingle(pos.Substring(0, separatorIndex));
-        float y = System.Convert.ToSingle(pos.Substring(separatorIndex + 1));
+        float x = System.Convert.ToSingle(pos.Substring(0, separatorIndex), System.Globalization.CultureInfo.InvariantCulture);
+        float y = System.Convert.ToSingle(pos.Substring(separatorIndex + 1), System.Globalization.CultureInfo.InvariantCulture);
         SetPosition(x, y);
     }
 

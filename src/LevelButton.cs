@@ -48,11 +48,11 @@ public class LevelButton : MonoBehaviour
                     break;
                 case State.Locked:
                     image.sprite = lockedSprite;
-                    ((RectTransform)image.transform).anchoredPosition = Vector2.zero;
+                    ((RectTransform)image.transform).anchoredPosition = offsetLocked;
                     break;
                 case State.Available:
                     image.sprite = availableSprite;
-                    ((RectTransform)image.transform).anchoredPosition = offsetLocked;
+                    ((RectTransform)image.transform).anchoredPosition = Vector2.zero;
                     break;
                 case State.Completed:
                     image.sprite = completedSprite;

@@ -535,7 +535,7 @@ public class LevelManager : Singleton<LevelManager>
 			{"id", curLevel.idShortStr}
 		});
 		// The timed event started here is ended in OnLevelCompleted or DestroyLevel, using the
-		// short id of curLevel at that moment.
+		// short id of the level concerned.
 		Analytics.MonoSingleton<Analytics.Flurry>.Instance.BeginLogEvent("PlayLevel_" + curLevel.idShortStr);
 	}
 
@@ -573,12 +573,11 @@ public class LevelManager : Singleton<LevelManager>
 	}
 
 	/// <summary>
-	/// The analytics id comes from curLevel, not from levelObjects, so destroying the previous
-	/// level reports the current level's id.
+	/// The analytics id comes from the destroyed level's controller.
 	/// </summary>
 	public void DestroyLevel(LevelObjects levelObjects)
 	{
-		string id = curLevel != null ? curLevel.idShortStr : "null";
+		string id = Singleton<ExtraManager>.Inst.GetShortLevelStrById(levelObjects.levelController.levelId);
 		Analytics.MonoSingleton<Analytics.Flurry>.Instance.EndLogEvent("PlayLevel_" + id);
 
 		Analytics.MonoSingleton<Analytics.Flurry>.Instance.LogEvent("DestroyLevel", new System.Collections.Generic.Dictionary<string, string>

@@ -51,8 +51,8 @@ public class Log {
     }
 
     if (Config.Debug) {
-      // The color tag is left open; the debug text renders it as rich text.
-      printToGUI($"<color=#ffff00ff>< WARNING >\n{s}");
+      // The debug text renders the color tag as rich text.
+      printToGUI($"<color=#ffff00ff>< WARNING >\n{s}</color>");
     }
   }
 
@@ -62,7 +62,7 @@ public class Log {
     }
 
     if (Config.Debug) {
-      printToGUI($"<color=#ff0000ff>< ERROR >\n{s}");
+      printToGUI($"<color=#ff0000ff>< ERROR >\n{s}</color>");
     }
   }
 
@@ -72,7 +72,7 @@ public class Log {
     }
 
     if (Config.Debug) {
-      printToGUI($"<color=#a52a2aff>< EXCEPTION >\n{exception.Message}");
+      printToGUI($"<color=#a52a2aff>< EXCEPTION >\n{exception.Message}</color>");
     }
   }
 

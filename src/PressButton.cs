@@ -4,7 +4,7 @@ using CroquetAssets;
 
 /// <summary>
 /// Hold button: onDown and onUp also fire when a held pointer leaves and re-enters, and onPress
-/// fires each frame while held over it.
+/// fires each frame while held over it. A release outside fires no second onUp.
 /// </summary>
 public class PressButton : Touchable, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
 {
@@ -36,7 +36,8 @@ public class PressButton : Touchable, IPointerDownHandler, IPointerUpHandler, IP
     if (pressed)
     {
       pressed = false;
-      onUp.Invoke(null);
+      if (over)
+        onUp.Invoke(null);
     }
   }
 

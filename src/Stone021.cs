@@ -61,6 +61,7 @@ public class Stone021 : MonoBehaviour, IEndDragHandler
 		}
 		else
 		{
+			toContainer = null;
 			container.Push(this);
 		}
 

@@ -577,12 +577,12 @@ public class PuzzleTests : GameTest {
         Assert.Equal(0.3827f, new Interpolator(Interpolation.Type.SineOut, 0, 1).Act(0.25f), 4);
         PrefabEvolution.ExposedPropertyGroup.expandedDict.Clear();
         var g = new PrefabEvolution.ExposedPropertyGroup { Id = 7 };
-        Assert.False(g.Expanded);
-        g.Expanded = true;
-        Assert.True(new PrefabEvolution.ExposedPropertyGroup { Id = 7 }.Expanded);
+        Assert.True(g.Expanded);
         g.Expanded = false;
         Assert.False(new PrefabEvolution.ExposedPropertyGroup { Id = 7 }.Expanded);
-        Assert.False(new PrefabEvolution.ExposedPropertyGroup { Id = 8 }.Expanded);
+        g.Expanded = true;
+        Assert.True(new PrefabEvolution.ExposedPropertyGroup { Id = 7 }.Expanded);
+        Assert.True(new PrefabEvolution.ExposedPropertyGroup { Id = 8 }.Expanded);
         Boot();
         var frames = new List<int>();
         System.Collections.IEnumerator Wait(int n) { frames.Add(Time.frameCount); yield return WaitFor.Frames(n); frames.Add(Time.frameCount); }

@@ -18,10 +18,11 @@ namespace PrefabEvolution
     {
       get
       {
-        // The stored state is read only once per instance.
+        // The stored state is read only once per instance; without one the group stays expanded.
         if(!expandedLoaded)
         {
-          expandedDict.TryGetValue(Id, out expanded);
+          bool stored;
+          if(expandedDict.TryGetValue(Id, out stored)) expanded = stored;
           expandedLoaded = true;
         }
         return expanded;
