@@ -46,7 +46,8 @@ public class Object033 : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
     {
         // Returns the piece home only if no tween but its pulse is running on it, so a drop-handler
         // move isn't doubled.
-        if (DOTween.TweensByTarget(transform, true) == null || DOTween.TweensByTarget(transform, true).Count == 1)
+        var tweens = DOTween.TweensByTarget(transform, true);
+        if (tweens == null || tweens.Count == 1)
         {
             cell.Push(this, true);
         }
