@@ -29,7 +29,7 @@ public class Keyboard : MonoBehaviour
   [Space(5)]
   public EventTrigger.TriggerEvent onSuccess = new EventTrigger.TriggerEvent();
 
-  private bool initializeted;
+  private bool initialized;
 
   private bool locked;
   private bool success;
@@ -46,7 +46,7 @@ public class Keyboard : MonoBehaviour
   /// These sequences are built once with auto-kill off so they can be restarted on every keypress,
   /// error and success without being rebuilt.
   /// </summary>
-  private Tween preesTween;
+  private Tween pressTween;
   private Tween errorTween;
   private Tween successTween;
 
@@ -66,7 +66,7 @@ public class Keyboard : MonoBehaviour
     ClearDial();
 
     // Zero-length fades plus a 0.05 s delay give a blink of the dial on every text change.
-    preesTween = DOTween.Sequence()
+    pressTween = DOTween.Sequence()
       .Join(dial.DOFade(0f, 0))
       .Append(dial.DOFade(1f, 0).SetDelay(0.05f)).SetAutoKill(false);
 
@@ -90,11 +90,11 @@ public class Keyboard : MonoBehaviour
       .SetAutoKill(false)
       .OnComplete(Hide);
 
-    preesTween.Pause();
+    pressTween.Pause();
     errorTween.Pause();
     successTween.Pause();
 
-    initializeted = true;
+    initialized = true;
   }
 
   /// <summary>
@@ -104,7 +104,7 @@ public class Keyboard : MonoBehaviour
   public void Reset()
   {
     // dialDefaultColor is only set in Awake, so restoring it earlier would write a default colour.
-    if (initializeted)
+    if (initialized)
     {
       dial.color = dialDefaultColor;
     }
@@ -146,7 +146,7 @@ public class Keyboard : MonoBehaviour
     {
       dial.text = value;
       // Every dial change, including clearing, restarts the press blink.
-      preesTween.Restart(true);
+      pressTween.Restart(true);
     }
   }
 

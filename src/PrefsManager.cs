@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class PrefsManager : Singleton<PrefsManager>
 {
-	private readonly string continuLevelKey = "continue_level";
+	private readonly string continueLevelKey = "continue_level";
 	private readonly string soundsKey = "s_sounds";
 
 	public State GetStageState(Stage stage)
@@ -46,12 +46,12 @@ public class PrefsManager : Singleton<PrefsManager>
 
 	public int GetContinueLevelId()
 	{
-		return PlayerPrefs.GetInt(continuLevelKey, 1);
+		return PlayerPrefs.GetInt(continueLevelKey, 1);
 	}
 
 	public void SetContinueLevelId(int id)
 	{
-		PlayerPrefs.SetInt(continuLevelKey, id);
+		PlayerPrefs.SetInt(continueLevelKey, id);
 	}
 
 	public bool IsSoundsEnabled()

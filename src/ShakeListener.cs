@@ -19,7 +19,7 @@ public class ShakeListener : MonoBehaviour
   private Vector3 acc, deltaAcc;
 
   public float          requiredShake = 2.0f;
-  private float         requiredShakeMultiplayer = 0.5f;
+  private float         requiredShakeMultiplier = 0.5f;
 
   public float          lowPassKernelWidthInSeconds = 1.0f;
 
@@ -52,15 +52,15 @@ public class ShakeListener : MonoBehaviour
     // The low-pass average follows the slow tilt, so this difference is the sudden shake.
     deltaAcc = acc - LowPassFilter(acc);
 
-    if (Mathf.Abs(deltaAcc.x) >= (requiredShake * requiredShakeMultiplayer))
+    if (Mathf.Abs(deltaAcc.x) >= (requiredShake * requiredShakeMultiplier))
     {
       OnAction();
     }
-    else if (Mathf.Abs(deltaAcc.y) >= (requiredShake * requiredShakeMultiplayer))
+    else if (Mathf.Abs(deltaAcc.y) >= (requiredShake * requiredShakeMultiplier))
     {
       OnAction();
     }
-    else if (Mathf.Abs(deltaAcc.z) >= (requiredShake * requiredShakeMultiplayer))
+    else if (Mathf.Abs(deltaAcc.z) >= (requiredShake * requiredShakeMultiplier))
     {
       OnAction();
     }
