@@ -68,7 +68,7 @@ public class Round026 : ConditionBase
 
 				Log.log("[Round026] (" + i + ") " + GetValue(i) + " + (" + InverseIndex(i) + ") " + op.GetValue(InverseIndex(i)));
 
-				if (GetValue(i) + op.GetValue(InverseIndex(i)) != 9) return false;
+				if (GetValue(i) + op.GetValue(InverseIndex(i)) != targetSum) return false;
 			}
 		}
 
