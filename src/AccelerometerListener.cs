@@ -72,9 +72,7 @@ public class AccelerometerListener : MonoBehaviour {
 
     public Vector2 GetAcceleration() {
 
-        Vector2 acceleration = Input.acceleration;
-
-        return acceleration;
+        return Input.acceleration;
     }
 
     /// <summary>

@@ -48,9 +48,8 @@ public class Bucket029 : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
         }
         else
         {
-            int tmp = targetValue;
             value -= targetValue;
-            return tmp;
+            return targetValue;
         }
     }
 
@@ -63,9 +62,7 @@ public class Bucket029 : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, 
             // Free space caps the pour, e.g. capacity 5 holding 2 takes up to 3 from the source.
             if (freeVolume > 0)
             {
-                int tmp = srcBucket.Pull(freeVolume);
-
-                value += tmp;
+                value += srcBucket.Pull(freeVolume);
 
                 waterSound.Play();
             }

@@ -73,19 +73,19 @@ public class Cell028 : MonoBehaviour, IPointerDownHandler, IReset
 
             // Takes over the path end from whichever neighbour holds it; with none, the tap is
             // ignored.
-            if (up != false && up.current)
+            if (up && up.current)
             {
                 up.current = false;
             }
-            else if (left != false && left.current)
+            else if (left && left.current)
             {
                 left.current = false;
             }
-            else if (right != false && right.current)
+            else if (right && right.current)
             {
                 right.current = false;
             }
-            else if (down != false && down.current)
+            else if (down && down.current)
             {
                 down.current = false;
             }

@@ -6,8 +6,8 @@ public class Cell045 : Element
     public Puzzle045 puzzle;
     public AudioClip touchSound;
 
-    public Cell045 Left { get { return puzzle.FindNearCell(this, true);; } }
-    public Cell045 Right { get { return puzzle.FindNearCell(this, false); ; } }
+    public Cell045 Left { get { return puzzle.FindNearCell(this, true); } }
+    public Cell045 Right { get { return puzzle.FindNearCell(this, false); } }
     public Rigidbody2D rigidbody2D;
 
     DragRigidbody2D dragger;

@@ -248,9 +248,9 @@ public class Condition : ConditionBase
                             value.x = rectValue.rotation.z;
                         break;
                     case Type.Scale:
-                        v1 = (Vector2)((RectTransform)target).localScale;
+                        v1 = ((RectTransform)target).localScale;
                         if (rectValue)
-                            value = (Vector2)rectValue.localScale;
+                            value = rectValue.localScale;
                         break;
                 }
 

@@ -75,7 +75,7 @@ public class DragRigidbody2D : MonoBehaviour
         //Nastavení rotace, pokud by to bylo potřeba
         handleEntity.rect.rotation = transform.rotation;
         //Přidání Drag raycast targetu
-        handle = ( DragObject )handleObject.AddComponent < DragObject >();
+        handle = handleObject.AddComponent < DragObject >();
         //Bez threshold lze hýbat o mírně nižší přesností
         handle.useDragThreshold = false;
         //Je to v aktualním prostředí krajně nažitečné, ale Composition može obsahovat více dragobjectu nebo bound objektů.
@@ -89,7 +89,7 @@ public class DragRigidbody2D : MonoBehaviour
         handleRB.isKinematic = true; //Istype Rigidbody2D.BodyType.Kinematic;
         //Springjoint je jediná komponenta schopná propojit dvě RigidBody komponenty mezi sebou
         //v tomto případě to je handler rigidbody a rigidbody pžipojený na tomto scriptu
-        springJoint = ( SpringJoint2D )handleObject.AddComponent < SpringJoint2D >();
+        springJoint = handleObject.AddComponent < SpringJoint2D >();
         //Anchor - bod ke ktrému se rigidbody na kterém je komponenta SljringJoint tiskne
         //Pokud je Anhchor jen každé strany objektu, bude se v některém z osy hýbat o nižší hodnotu
         springJoint.anchor = Vector3.zero;

@@ -33,8 +33,7 @@ public class ExtraManager : Singleton<ExtraManager> {
   }
 
   public string GetStageIdStrByLevelId(int levelId) {
-    string s = "0" + GetStageIdByLevelId(levelId);
-    return s;
+    return "0" + GetStageIdByLevelId(levelId);
   }
 
   public int GetStageIdByLevelId(int levelId) {

@@ -77,12 +77,12 @@ public class InventorySlot : MonoBehaviour, IInitializePotentialDragHandler, IBe
         {
             var itemObject = GameObject.Instantiate(item.gameObject);
 
-            var ii = itemObject.GetComponent<InventoryItem>();
+            var itemCopy = itemObject.GetComponent<InventoryItem>();
             // The copy's InventoryItem is disabled so it does not act as a live scene item.
-            ii.enabled = false;
+            itemCopy.enabled = false;
 
-            ii.rect.SetParent(slotItemTransform, false); 
-            ii.rect.anchoredPosition = Vector2.zero;
+            itemCopy.rect.SetParent(slotItemTransform, false); 
+            itemCopy.rect.anchoredPosition = Vector2.zero;
 
             itemObject.SetActive(true);
         }
@@ -268,9 +268,7 @@ public class InventorySlot : MonoBehaviour, IInitializePotentialDragHandler, IBe
             scale = initSlotSize.y / startSize.y;
         }
 
-        var newSize = startSize * scale;
-
-        return newSize;
+        return startSize * scale;
     }
 
     public void OnPointerClick(PointerEventData eventData)

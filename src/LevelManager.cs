@@ -499,9 +499,9 @@ public class LevelManager : Singleton<LevelManager>
 
 		var stagePrefabs = Singleton<LevelResourcesManager>.Inst.GetStageAndLevelPrefabs(targetLevel);
 
-		var exitObject = (GameObject)Object.Instantiate(stagePrefabs.exitPrefab);
-		var stageObject = (GameObject)Object.Instantiate(stagePrefabs.stagePrefab);
-		var levelObject = (GameObject)Object.Instantiate(stagePrefabs.GetLevelPrefab(targetLevel.id));
+		var exitObject = Object.Instantiate(stagePrefabs.exitPrefab);
+		var stageObject = Object.Instantiate(stagePrefabs.stagePrefab);
+		var levelObject = Object.Instantiate(stagePrefabs.GetLevelPrefab(targetLevel.id));
 
 		// remove '(Clone)' string
 		exitObject.name = stagePrefabs.exitPrefab.name;
@@ -592,8 +592,7 @@ public class LevelManager : Singleton<LevelManager>
 
 		ResetGameObjects();
 
-		var container = levelObjects.container;
-		DestroyLevelContainer(container);
+		DestroyLevelContainer(levelObjects.container);
 	}
 
 	public void DestroyLevelContainer(GameObject levelContainer)

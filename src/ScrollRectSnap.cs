@@ -80,7 +80,7 @@ public class ScrollRectSnap : MonoBehaviour {
 			index = targetItemIndex;
 			// Normalized position of the item, e.g. 7 items and index 3 gives 0.5. A single item
 			// would divide by zero.
-			target = (float)index / (float)(count - 1);
+			target = (float)index / (count - 1);
 		}
 		lerp = true;
 	}
